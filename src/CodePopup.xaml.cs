@@ -43,7 +43,7 @@ namespace BarcodeBeamer
                     {
                     }
                     break;
-                case "BarcodeBeamer.BbConnectionOpenLobby":
+                case "BarcodeBeamer.BbConnectionLobbyOpen":
                     Visibility = System.Windows.Visibility.Visible;
                     break;
             }
