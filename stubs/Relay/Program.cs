@@ -69,7 +69,7 @@ async Task RelayFrames(Session session, Peer from)
         for (string? text; (text = await from.Receive()) != null;)
         {
             using var frame = JsonDocument.Parse(text);
-            Peer? to = from == session.App ? session.Phone : session.App;
+            Peer? to = session.Other(from);
             if (to != null && frame.RootElement.GetProperty("MsgType").GetString() == "beam")
             {
                 Console.WriteLine($"beam {session.Id} {frame.RootElement.GetProperty("Message").GetString()}");
@@ -84,9 +84,8 @@ async Task RelayFrames(Session session, Peer from)
     if (lobbies.TryRemove(session.Id, out _))
         Console.WriteLine($"closed {session.Id}");
     await from.Close();
-    await session.App.Close();
-    if (session.Phone != null)
-        await session.Phone.Close();
+    if (session.Other(from) is Peer other)
+        await other.Close();
 }
 
 // Joins the session bb://<id>, prints each beam that the app sends and beams each line of input.
@@ -147,6 +146,9 @@ class Session(string id, Peer app)
     public string Id { get; } = id;
     public Peer App { get; } = app;
     public Peer? Phone;
+
+    // The side that a frame from this peer goes to; null while a lobby has no phone.
+    public Peer? Other(Peer from) => from == App ? Phone : App;
 }
 
 // One side of a session; sends are serialized, as a WebSocket takes one send at a time.
