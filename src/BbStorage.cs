@@ -39,9 +39,10 @@ namespace BarcodeBeamer
             }
             catch (FileNotFoundException) { } // No beam previously written.
             catch (IsolatedStorageException)  { } // No entitlement.
-            catch (JsonSerializationException) 
+            catch (JsonException) 
             {
-                // Problem with deserialization due to updated file format.
+                // Problem with deserialization due to updated file format or a truncated or
+                // malformed file.
                 reader.Close();
                 isoStream.Close();
             }

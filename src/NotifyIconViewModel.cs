@@ -41,23 +41,27 @@ namespace BarcodeBeamer
         {
             get
             {
-                RegistryKey rkApp = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-                if (rkApp.GetValue("BarcodeBeamer") != null)
-                    return true;
-                else
-                    return false;
+                using (RegistryKey rkApp = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true))
+                {
+                    if (rkApp.GetValue("BarcodeBeamer") != null)
+                        return true;
+                    else
+                        return false;
+                }
             }
 
             set
             {
-                RegistryKey rkApp = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-                if (value == true)
+                using (RegistryKey rkApp = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true))
                 {
-                    rkApp.SetValue("BarcodeBeamer", Assembly.GetEntryAssembly().Location);
-                }
-                else
-                {
-                    rkApp.DeleteValue("BarcodeBeamer");
+                    if (value == true)
+                    {
+                        rkApp.SetValue("BarcodeBeamer", Assembly.GetEntryAssembly().Location);
+                    }
+                    else
+                    {
+                        rkApp.DeleteValue("BarcodeBeamer");
+                    }
                 }
             }
         }
@@ -162,8 +166,9 @@ namespace BarcodeBeamer
 
                 BeamList.Add(msg);
 
-                // Unlike bbMessageSent, this tolerates no main window being open.
-                if (Application.Current.MainWindow != null)
+                // Unlike bbMessageSent, this tolerates no main window being open, or the About window
+                // standing in as the application's main window.
+                if (Application.Current.MainWindow is MainWindow)
                 {
                     MainWindow mainWin = Application.Current.MainWindow as MainWindow;
                     ListView lw = mainWin.listViewBeams as ListView;
