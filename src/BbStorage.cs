@@ -79,7 +79,7 @@ namespace BarcodeBeamer
 
                 // Only store a certain amount of beams in storage.
                 if (beamList != null)
-                    if (beamList.Count > 500)
+                    if (beamList.Count > _maxStoredBeams)
                         for (int i = beamList.Count; i > _maxStoredBeams; i--)
                             beamList.RemoveAt(i - 1);
 
