@@ -84,7 +84,6 @@ namespace BarcodeBeamer
 
         public NotifyIconViewModel()
         {
-            App app = (App)Application.Current;
             BbConnection bbC = BbConnection.Singleton;
             bbC.BbConnectionStatusChangedEvent += bbConnectionStatusChanged;
             bbC.BbBeamReceivedEvent += bbMessageReceived;
@@ -127,8 +126,7 @@ namespace BarcodeBeamer
                 {
                     BeamList.Add(msg);
                     MainWindow mainWin = Application.Current.MainWindow as MainWindow;
-                    ListView lw = mainWin.listViewBeams as ListView;
-                    lw.ScrollIntoView(msg);
+                    mainWin.listViewBeams.ScrollIntoView(msg);
                 }));
         }
 
@@ -168,11 +166,9 @@ namespace BarcodeBeamer
 
                 // Unlike bbMessageSent, this tolerates no main window being open, or the About window
                 // standing in as the application's main window.
-                if (Application.Current.MainWindow is MainWindow)
+                if (Application.Current.MainWindow is MainWindow mainWin)
                 {
-                    MainWindow mainWin = Application.Current.MainWindow as MainWindow;
-                    ListView lw = mainWin.listViewBeams as ListView;
-                    lw.ScrollIntoView(msg);
+                    mainWin.listViewBeams.ScrollIntoView(msg);
                 }
             }));
 
@@ -182,8 +178,6 @@ namespace BarcodeBeamer
 
         private void fetchImage(string sessionId)
         {
-            App app = (App)Application.Current;
-
             if (sessionId != null)
             {
                 // Only reloads the image when none is shown yet or the session changed.
