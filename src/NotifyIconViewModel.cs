@@ -281,15 +281,15 @@ namespace BarcodeBeamer
             {
                 if (beam.MsgType == "local")
                 {
-                    beamList[beamList.IndexOf(beam)].BeamTextBlockHeaderStyle = Application.Current.Resources["textBlockHeaderStyle"] as Style;
-                    beamList[beamList.IndexOf(beam)].BeamTextBlockMessageStyle = Application.Current.Resources["textBlockLocalStyle"] as Style;
-                    beamList[beamList.IndexOf(beam)].BeamGridStyle = Application.Current.Resources["gridLocalStyle"] as Style;
+                    beam.BeamTextBlockHeaderStyle = Application.Current.Resources["textBlockHeaderStyle"] as Style;
+                    beam.BeamTextBlockMessageStyle = Application.Current.Resources["textBlockLocalStyle"] as Style;
+                    beam.BeamGridStyle = Application.Current.Resources["gridLocalStyle"] as Style;
                 }
                 else if (beam.MsgType == "beam")
                 {
-                    beamList[beamList.IndexOf(beam)].BeamTextBlockHeaderStyle = Application.Current.Resources["textBlockHeaderStyle"] as Style;
-                    beamList[beamList.IndexOf(beam)].BeamTextBlockMessageStyle = Application.Current.Resources["textBlockRemoteStyle"] as Style;
-                    beamList[beamList.IndexOf(beam)].BeamGridStyle = Application.Current.Resources["gridRemoteStyle"] as Style;
+                    beam.BeamTextBlockHeaderStyle = Application.Current.Resources["textBlockHeaderStyle"] as Style;
+                    beam.BeamTextBlockMessageStyle = Application.Current.Resources["textBlockRemoteStyle"] as Style;
+                    beam.BeamGridStyle = Application.Current.Resources["gridRemoteStyle"] as Style;
                 }
                 else
                 {
