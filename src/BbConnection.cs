@@ -101,12 +101,12 @@ namespace BarcodeBeamer
 
             using (var reader = new StringReader(hex))
             {
-                var twoCarCache = new char[2];
+                var twoCharCache = new char[2];
                 for (int i = 0; i < bytes; i++)
                 {
-                    twoCarCache[0] = (char)reader.Read();
-                    twoCarCache[1] = (char)reader.Read();
-                    byteArray[i] = Convert.ToByte(new string(twoCarCache), 16);
+                    twoCharCache[0] = (char)reader.Read();
+                    twoCharCache[1] = (char)reader.Read();
+                    byteArray[i] = Convert.ToByte(new string(twoCharCache), 16);
                 }
             }
 
